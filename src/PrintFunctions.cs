@@ -244,8 +244,8 @@ namespace Zalnevel
                                 }
 
                                 // The rest starts right after the piece; a leading space left over
-                                // is trimmed on the next pass.
-                                t_str = t_str.Substring(t_substr.Length, t_str.Length - t_substr.Length);
+                                // is trimmed, so it takes no room from the next piece.
+                                t_str = t_str.Substring(t_substr.Length, t_str.Length - t_substr.Length).TrimStart();
                             }
                         }
                     }

@@ -75,7 +75,7 @@ namespace Zalnevel
             //for top of label graphically, start at (0,3), scoot down if needed (0,4 and 0,5)
             //for bottom of label graphically, start at (0,190) which gets us to 0,193 or so; 
             //   take which ever of the 3 for bottom results in top and bottom being same number;
-            string graphicCoords = "LO{0},{1},{2},{3}";
+            string graphicCoords = "LO{0},{1},{2},{3}\n";
             // 203 by 13 dots, set at the given start point.
             int width = 203; //length of line
             int height = 13; //thickness of line

@@ -130,12 +130,14 @@ namespace Zalnevel
         internal static bool SendStringToPrinter(string printerName, string szString)
         {
             bool bSuccess = default(bool);
-            // The ANSI copy has one byte per character only for single-byte text; multibyte
-            // characters would make this count too short.
-            int dwCount = szString.Length;
 
             // Allocate some unmanaged memory for those bytes.
             IntPtr pBytes = Marshal.StringToCoTaskMemAnsi(szString);
+            // The copy's bytes are counted up to its terminating zero, as a character may take
+            // more than one byte.
+            int dwCount = 0;
+            while (Marshal.ReadByte(pBytes, dwCount) != 0)
+                dwCount++;
 
             // Send the unmanaged bytes to the printer.
             bSuccess = SendBytesToPrinter(printerName, pBytes, dwCount);
