@@ -1,9 +1,11 @@
 /* Stand-in for the Windows print spooler (winspool.drv) and the printer behind it, for Linux.
  * Only the seven functions that src/WinImports.cs imports. A printer is the file "<name>.prn",
  * opened for appending, so the bytes a job sends can be read back from that file. */
+#include <iconv.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
+#include <string.h>
 
 /* UTF-16 printer name to a UTF-8 file name with ".prn" appended. */
 static char *file_name(const uint16_t *name)
@@ -11,28 +13,12 @@ static char *file_name(const uint16_t *name)
     size_t n = 0;
     while (name[n])
         n++;
-    char *out = malloc(n * 3 + 5), *p = out;
-    for (size_t i = 0; i < n; i++) {
-        uint32_t c = name[i];
-        if (c >= 0xD800 && c < 0xDC00 && name[i + 1] >= 0xDC00 && name[i + 1] < 0xE000)
-            c = 0x10000 + ((c - 0xD800) << 10) + (name[++i] - 0xDC00);
-        if (c < 0x80) {
-            *p++ = c;
-        } else if (c < 0x800) {
-            *p++ = 0xC0 | c >> 6;
-            *p++ = 0x80 | (c & 0x3F);
-        } else if (c < 0x10000) {
-            *p++ = 0xE0 | c >> 12;
-            *p++ = 0x80 | (c >> 6 & 0x3F);
-            *p++ = 0x80 | (c & 0x3F);
-        } else {
-            *p++ = 0xF0 | c >> 18;
-            *p++ = 0x80 | (c >> 12 & 0x3F);
-            *p++ = 0x80 | (c >> 6 & 0x3F);
-            *p++ = 0x80 | (c & 0x3F);
-        }
-    }
-    sprintf(p, ".prn");
+    size_t in_left = n * 2, out_left = n * 3;
+    char *in = (char *)name, *out = malloc(out_left + 5), *p = out;
+    iconv_t cd = iconv_open("UTF-8", "UTF-16LE");
+    iconv(cd, &in, &in_left, &p, &out_left);
+    iconv_close(cd);
+    strcpy(p, ".prn");
     return out;
 }
 
