@@ -158,8 +158,8 @@ namespace Zalnevel
 
         /// <summary>
         /// Splits text on "\n" and breaks each part at the last space within length + 1 characters;
-        /// a word with no space is cut hard at length. Only the last piece of a part keeps
-        /// SeperatorAfter.
+        /// a word with no space is cut hard at length, never inside an escape. Only the last piece
+        /// of a part keeps SeperatorAfter.
         /// </summary>
         private static List<PrintLine> WordWrapText(PrintLine pline, double PaperSize)
         {
@@ -209,7 +209,7 @@ namespace Zalnevel
                                     PrintLine line = new PrintLine();
                                     line.LineAlignment = pline.LineAlignment;
                                     line.LineFontSize = pline.LineFontSize;
-                                    line.LineText = AlignText(t_str.Trim(), pline.LineAlignment, length).Trim();
+                                    line.LineText = AlignText(t_str.Trim(), pline.LineAlignment, length);
                                     line.SeperatorAfter = pline.SeperatorAfter;
                                     line.WordWrap = pline.WordWrap;
                                     PrintList.Add(line);
@@ -225,7 +225,7 @@ namespace Zalnevel
                                     PrintLine line = new PrintLine();
                                     line.LineAlignment = pline.LineAlignment;
                                     line.LineFontSize = pline.LineFontSize;
-                                    line.LineText = AlignText(t_substr.Trim(), pline.LineAlignment, length).Trim();
+                                    line.LineText = AlignText(t_substr.Trim(), pline.LineAlignment, length);
                                     line.SeperatorAfter = false;
                                     line.WordWrap = pline.WordWrap;
                                     PrintList.Add(line);
@@ -234,10 +234,14 @@ namespace Zalnevel
                                 {
                                     int spaceIndex = t_substr.LastIndexOf(" ");
                                     t_substr = t_substr.Substring(0, spaceIndex > 0 ? spaceIndex : length);
+                                    // A hard cut moves back one character where it would part a backslash
+                                    // from the character it escapes.
+                                    if (spaceIndex <= 0 && (t_substr.Length - t_substr.TrimEnd('\\').Length) % 2 == 1)
+                                        t_substr = t_substr.Substring(0, length - 1);
                                     PrintLine line = new PrintLine();
                                     line.LineAlignment = pline.LineAlignment;
                                     line.LineFontSize = pline.LineFontSize;
-                                    line.LineText = AlignText(t_substr.Trim(), pline.LineAlignment, length).Trim();
+                                    line.LineText = AlignText(t_substr.Trim(), pline.LineAlignment, length);
                                     line.SeperatorAfter = false;
                                     line.WordWrap = pline.WordWrap;
                                     PrintList.Add(line);
@@ -264,11 +268,13 @@ namespace Zalnevel
             else
             {
                 // Without word wrap only the text before the first "\n" is printed, cut to length,
-                // with no escaping or alignment.
+                // then escaped as above, with no alignment.
                 string[] split = Strings.Split(pline.LineText, LF, -1, Microsoft.VisualBasic.CompareMethod.Binary);
                 string t_str = split[0];
 
                 t_str = t_str.Substring(0, Math.Min(t_str.Length, length));
+                t_str = t_str.Replace(@"\", @"\\");
+                t_str = t_str.Replace(QT, string.Format(@"\{0}", QT));
 
                 var pline2 = new PrintLine();
                 pline2.LineAlignment = pline.LineAlignment;

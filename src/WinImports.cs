@@ -25,7 +25,7 @@ namespace Zalnevel
         #region "Windows imports"
         // OpenPrinter - Retrieves a handle to the specified printer.
         [DllImport("winspool.Drv", EntryPoint = "OpenPrinterW", SetLastError = true, CharSet = CharSet.Unicode, ExactSpelling = true, CallingConvention = CallingConvention.StdCall)]
-        internal static extern bool OpenPrinter(string src, ref IntPtr hPrinter, long pd);
+        internal static extern bool OpenPrinter(string src, ref IntPtr hPrinter, IntPtr pd);
 
         // ClosePrinter - Closes an open printer handle.
         [DllImport("winspool.Drv", EntryPoint = "ClosePrinter", SetLastError = true, CharSet = CharSet.Unicode, ExactSpelling = true, CallingConvention = CallingConvention.StdCall)]

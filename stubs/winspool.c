@@ -22,7 +22,7 @@ static char *file_name(const uint16_t *name)
     return out;
 }
 
-int OpenPrinterW(const uint16_t *name, void **printer, int64_t defaults)
+int OpenPrinterW(const uint16_t *name, void **printer, void *defaults)
 {
     (void)defaults;
     char *path = file_name(name);

@@ -80,6 +80,14 @@ public class JobTests
     }
 
     [Fact]
+    public void LabelLines_EscapeBackslashAndQuote()
+    {
+        var lines = new List<PrintLineEx> { new PrintLineEx("a\\b \"c\"", PrintHelperEx.FontSize.SZ2, 30) };
+        Assert.Equal("\nN\nA10,20,0,2,1,1,N,\"a\\\\b \\\"c\\\"\"\nP1\n",
+            Printed(p => new PrintHelperEx(p).PrintLines(10, 20, PrintHelperEx.LabelRotation.TopLeft_0, lines)));
+    }
+
+    [Fact]
     public void PrintFunctions_BuildTheReceiptThatPrintSends()
     {
         var lines = new List<PrintLine> { new PrintLine("Tea") };
@@ -96,6 +104,8 @@ public class JobTests
         string printed = Receipt(1.0, new PrintLine("aaaa bbbb cccc dddd"), new PrintLine("eeeeeeeeeeeeeeee ff"),
             new PrintLine("gg hhhhhhhhhhhhhhhhhhhh"));
         Assert.Equal(new[] { "aaaa bbbb cccc", "dddd", "eeeeeeeeeeeeeeee", "ff", "gg", "hhhhhhhhhhhhhhhh", "hhhh", " " }, Texts(printed));
+        printed = Receipt(1.0, new PrintLine(PrintLine.Alignment.Center, PrintLine.FontSize.Medium, "aaaa bbbb cccc dddd"));
+        Assert.Equal(new[] { " aaaa bbbb cccc", new string(' ', 6) + "dddd", " " }, Texts(printed));
     }
 
     [Fact]
@@ -110,8 +120,9 @@ public class JobTests
     [Fact]
     public void WithoutWordWrap_OnlyTheFirstTextLineIsCutToWidth()
     {
-        string printed = Receipt(3.0, new PrintLine(PrintLine.Alignment.Left, PrintLine.FontSize.Medium, "first line that is far too long\nsecond", false, false));
-        Assert.Equal(new[] { "first line that is far t", " " }, Texts(printed));
+        string printed = Receipt(3.0, new PrintLine(PrintLine.Alignment.Left, PrintLine.FontSize.Medium, "first line that is far too long\nsecond", false, false),
+            new PrintLine(PrintLine.Alignment.Left, PrintLine.FontSize.Medium, "a\\b \"c\"", false, false));
+        Assert.Equal(new[] { "first line that is far t", "a\\\\b \\\"c\\\"", " " }, Texts(printed));
     }
 
     [Fact]
