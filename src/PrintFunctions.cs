@@ -164,9 +164,7 @@ namespace Zalnevel
         private static List<PrintLine> WordWrapText(PrintLine pline, double PaperSize)
         {
             List<PrintLine> PrintList = new List<PrintLine>();
-            var lengthES = Math.Floor((FontCPI(pline.LineFontSize) * PaperSize));
-            // lengthES is already floored, so its text is a whole number that int.Parse accepts.
-            int length = int.Parse(lengthES.ToString());
+            int length = (int)Math.Floor(FontCPI(pline.LineFontSize) * PaperSize);
             if (pline.WordWrap == true)
             {
                 string[] split = Strings.Split(pline.LineText, LF, -1, Microsoft.VisualBasic.CompareMethod.Binary);

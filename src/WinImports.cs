@@ -104,19 +104,17 @@ namespace Zalnevel
             // Create a BinaryReader on the file. 
             BinaryReader br = new BinaryReader(fs);
 
-            // This array is replaced by the one ReadBytes returns on the next line.
-            byte[] bytes = new byte[int.Parse(fs.Length.ToString()) + 1];
-            bytes = br.ReadBytes(int.Parse(fs.Length.ToString()));
+            byte[] bytes = br.ReadBytes((int)fs.Length);
 
             // Allocate some unmanaged memory for those bytes.
 
-            IntPtr pUnmanagedBytes = Marshal.AllocCoTaskMem(int.Parse(fs.Length.ToString()));
+            IntPtr pUnmanagedBytes = Marshal.AllocCoTaskMem((int)fs.Length);
             // Copy the managed byte array into the unmanaged array.
 
-            Marshal.Copy(bytes, 0, pUnmanagedBytes, int.Parse(fs.Length.ToString()));
+            Marshal.Copy(bytes, 0, pUnmanagedBytes, (int)fs.Length);
             // Send the unmanaged bytes to the printer.
 
-            bool bSuccess = SendBytesToPrinter(printerName, pUnmanagedBytes, int.Parse(fs.Length.ToString()));
+            bool bSuccess = SendBytesToPrinter(printerName, pUnmanagedBytes, (int)fs.Length);
             // Free the unmanaged memory that you allocated earlier.
 
             Marshal.FreeCoTaskMem(pUnmanagedBytes);
