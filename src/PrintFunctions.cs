@@ -82,7 +82,7 @@ namespace Zalnevel
         public static string MakeString(List<PrintLine> printList, double PaperSize, int lineLocation)
         {
             StringBuilder PrintString = new StringBuilder();
-            List<PrintLine> DataCollection = new System.Collections.Generic.List<PrintLine>();
+            List<PrintLine> DataCollection = new List<PrintLine>();
 
             foreach (PrintLine pline in printList)
             {
@@ -167,7 +167,7 @@ namespace Zalnevel
             int length = (int)Math.Floor(FontCPI(pline.LineFontSize) * PaperSize);
             if (pline.WordWrap == true)
             {
-                string[] split = Strings.Split(pline.LineText, LF, -1, Microsoft.VisualBasic.CompareMethod.Binary);
+                string[] split = Strings.Split(pline.LineText, LF, -1, CompareMethod.Binary);
 
                 for (int c_idx = 0; c_idx < split.Length; c_idx++)
                 {
@@ -267,7 +267,7 @@ namespace Zalnevel
             {
                 // Without word wrap only the text before the first "\n" is printed, cut to length,
                 // then escaped as above, with no alignment.
-                string[] split = Strings.Split(pline.LineText, LF, -1, Microsoft.VisualBasic.CompareMethod.Binary);
+                string[] split = Strings.Split(pline.LineText, LF, -1, CompareMethod.Binary);
                 string t_str = split[0];
 
                 t_str = t_str.Substring(0, Math.Min(t_str.Length, length));

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime;
+using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 
 
@@ -128,7 +129,7 @@ namespace Zalnevel
             PrintString += "A50,200,0,4,1,1,N,\"Example 4\"\n";
             PrintString += "A50,250,0,5,1,1,N,\"EXAMPLE 5\"\n";
             PrintString += "A50,325,0,3,2,2,R,\"Example 6\"\n";
-            PrintString += "A50,400,0,3,2,2,R,\"" + global::Microsoft.VisualBasic.CompilerServices.Conversions.ToString(global::Microsoft.VisualBasic.DateAndTime.Now) + "\"\n";
+            PrintString += "A50,400,0,3,2,2,R,\"" + Conversions.ToString(DateAndTime.Now) + "\"\n";
             PrintString += "P1\n";
             WinImports.SendStringToPrinter(_printerName, PrintString);
         }
