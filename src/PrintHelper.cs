@@ -21,10 +21,6 @@ namespace Zalnevel
 
         public PrintHelper(string printerName, double paperSize, bool hasCutter)
         {
-            _printerName = string.Empty;
-            _paperSize = 2.2;
-            _hasCutter = false;
-
             _printerName = printerName;
             // Paper width is never below 2 inches.
             _paperSize = Math.Max(paperSize, 2);

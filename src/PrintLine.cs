@@ -140,11 +140,6 @@ namespace Zalnevel
         /// </summary>
         public PrintLine(PrintLine.Alignment alignment, PrintLine.FontSize fontSize, string text)
         {
-            _alignment = PrintLine.Alignment.Left;
-            _fontSize = PrintLine.FontSize.Medium;
-            _text = string.Empty;
-            _seperatorAfter = false;
-            _wordWrap = true;
             _alignment = alignment;
             _fontSize = fontSize;
             _text = text.Trim();
@@ -156,11 +151,6 @@ namespace Zalnevel
         /// </summary>
         public PrintLine(PrintLine.Alignment alignment, PrintLine.FontSize fontSize, string text, bool seperatorAfter, bool wordWrap)
         {
-            _alignment = PrintLine.Alignment.Left;
-            _fontSize = PrintLine.FontSize.Medium;
-            _text = string.Empty;
-            _seperatorAfter = false;
-            _wordWrap = true;
             _alignment = alignment;
             _fontSize = fontSize;
             _text = text.Trim();
@@ -173,21 +163,11 @@ namespace Zalnevel
         /// </summary>
         public PrintLine(string text)
         {
-            _alignment = PrintLine.Alignment.Left;
-            _fontSize = PrintLine.FontSize.Medium;
-            _text = string.Empty;
-            _seperatorAfter = false;
-            _wordWrap = true;
             _text = text.Trim();
         }
 
         public PrintLine()
         {
-            _alignment = PrintLine.Alignment.Left;
-            _fontSize = PrintLine.FontSize.Medium;
-            _text = string.Empty;
-            _seperatorAfter = false;
-            _wordWrap = true;
         }
     }
 }
