@@ -31,9 +31,7 @@ namespace Zalnevel
 
         public static string AddBeginning()
         {
-            string PrintString = "";
-            PrintString = PrintString + "\nN" + "\n";
-            return PrintString;
+            return "\nN" + LF;
         }
 
         /// <summary>
@@ -47,17 +45,17 @@ namespace Zalnevel
 
             if (lastLocation < 600)
             {
-                PrintString += "A50,600,0,3,1,2,N,\" \"" + "\n";
+                PrintString += "A50,600,0,3,1,2,N,\" \"" + LF;
             }
             else
             {
-                PrintString += "A50," + Conversions.ToString(lastLocation + 75) + ",0,3,1,2,N,\" \"" + "\n";
+                PrintString += "A50," + Conversions.ToString(lastLocation + 75) + ",0,3,1,2,N,\" \"" + LF;
             }
             // P1 prints one copy; C is added only when the printer has a cutter.
-            PrintString += "P1" + "\n";
-            if (hasCutter == true)
+            PrintString += "P1" + LF;
+            if (hasCutter)
             {
-                PrintString += "C" + "\n";
+                PrintString += "C" + LF;
             }
             return PrintString;
         }
@@ -66,12 +64,12 @@ namespace Zalnevel
         {
             string PrintString = string.Empty;
             // Bar length in dots is the paper width times 175, floored, e.g. 3.0 inches gives 525.
-            double printl = Math.Floor(PaperSize * 175);
+            double barLength = Math.Floor(PaperSize * 175);
 
-            PrintString += string.Format("LO50,{0},{1},2{2}", lastLocation + lineSpacing, printl, "\n");
+            PrintString += string.Format("LO50,{0},{1},2{2}", lastLocation + lineSpacing, barLength, LF);
             // A blank text line is placed two spacings below the bar, so the last "A50," command
             // in the output stays below the bar for getLastLine.
-            PrintString += string.Format("A50,{0},0,3,1,2,N,{1} {1}{2}", lastLocation + (lineSpacing * 2), "\"", "\n");
+            PrintString += string.Format("A50,{0},0,3,1,2,N,{1} {1}{2}", lastLocation + (lineSpacing * 2), QT, LF);
             return PrintString;
         }
 
@@ -113,15 +111,15 @@ namespace Zalnevel
                 // the given start.
                 lineLocation += lineSpacing;
                 PrintString.Append(string.Format("A50,{0}{1}{2}{3}{2}{4}",
-                                        lineLocation.ToString(),
+                                        lineLocation,
                                         formatString,
-                                        "\"",
+                                        QT,
                                         pline.LineText,
-                                        "\n"));
+                                        LF));
 
                 // A separator uses three and a half spacings in total, e.g. 105 dots for Medium,
                 // 30 + 30 + 15 + 30, so the next line clears the bar and its blank line.
-                if (pline.SeperatorAfter == true)
+                if (pline.SeperatorAfter)
                 {
                     lineLocation += lineSpacing;
                     PrintString.Append(AddLine(lineLocation, lineSpacing, PaperSize));
@@ -165,7 +163,7 @@ namespace Zalnevel
         {
             List<PrintLine> PrintList = new List<PrintLine>();
             int length = (int)Math.Floor(FontCPI(pline.LineFontSize) * PaperSize);
-            if (pline.WordWrap == true)
+            if (pline.WordWrap)
             {
                 string[] split = Strings.Split(pline.LineText, LF, -1, CompareMethod.Binary);
 
