@@ -7,10 +7,6 @@ namespace Zalnevel
     {
 
         private string _printerName;
-        /// <summary>
-        /// Line feed used between printer commands.
-        /// </summary>
-        string LineFeed;
 
         const string FmtCmd = "\n{0}\n";
 
@@ -47,8 +43,6 @@ namespace Zalnevel
 
         public PrintHelperEx(string printerName)
         {
-            LineFeed = "\n";  // 0x0A
-
             if (string.IsNullOrEmpty(printerName))
             {
                 // An empty name is rejected as well as null.
