@@ -58,14 +58,14 @@ namespace Zalnevel
         internal static bool SendBytesToPrinter(string printerName, IntPtr pBytes, Int32 dwCount)
         {
             // Open the printer. 
-            IntPtr hPrinter = default(IntPtr);
+            IntPtr hPrinter = IntPtr.Zero;
 
             DOCINFOW di = new DOCINFOW();
             di.pDocName = @"ZalneVel Receipt";
             // RAW makes the spooler pass the bytes to the printer unchanged, as printer commands.
             di.pDataType = "RAW";
 
-            int dwWritten = default(Int32);
+            int dwWritten = 0;
             bool bSuccess = false;
 
             // Each step runs only if the one before it succeeded, and each opened stage is closed
@@ -127,7 +127,7 @@ namespace Zalnevel
         /// </summary>
         internal static bool SendStringToPrinter(string printerName, string szString)
         {
-            bool bSuccess = default(bool);
+            bool bSuccess = false;
 
             // Allocate some unmanaged memory for those bytes.
             IntPtr pBytes = Marshal.StringToCoTaskMemAnsi(szString);
