@@ -176,10 +176,7 @@ namespace Zalnevel
                     if (t_str.Trim().Length > 0)
                     {
 
-                        // Backslashes must be escaped before quotes; doing it the other way round
-                        // would double the backslash added in front of each quote.
-                        t_str = t_str.Replace(@"\", @"\\");
-                        t_str = t_str.Replace(QT, string.Format(@"\{0}", QT));
+                        t_str = EscapeText(t_str);
                         // No "\n" is left here after the split above, so this replace never
                         // matches.
                         t_str = t_str.Replace(LF, " - ");
@@ -269,8 +266,7 @@ namespace Zalnevel
                 string t_str = split[0];
 
                 t_str = t_str.Substring(0, Math.Min(t_str.Length, length));
-                t_str = t_str.Replace(@"\", @"\\");
-                t_str = t_str.Replace(QT, string.Format(@"\{0}", QT));
+                t_str = EscapeText(t_str);
 
                 var pline2 = new PrintLine();
                 pline2.LineAlignment = pline.LineAlignment;
@@ -282,6 +278,17 @@ namespace Zalnevel
             }
 
             return PrintList;
+        }
+
+        /// <summary>
+        /// Escapes text for the quotes of a text command.
+        /// </summary>
+        internal static string EscapeText(string text)
+        {
+            // Backslashes must be escaped before quotes; doing it the other way round
+            // would double the backslash added in front of each quote.
+            text = text.Replace(@"\", @"\\");
+            return text.Replace(QT, string.Format(@"\{0}", QT));
         }
 
         // font sizes, 5.6 p/i for 14 inches

@@ -92,7 +92,7 @@ namespace Zalnevel
             string printCmd = string.Empty;
             foreach (PrintLineEx line in lines)
             {
-                printCmd += string.Format(FmtPrintLine, x, y, (int)rotation, (int)line.FontSize, '1', '1', 'N', line.TextToPrint.Replace(@"\", @"\\").Replace("\"", "\\\""));
+                printCmd += string.Format(FmtPrintLine, x, y, (int)rotation, (int)line.FontSize, '1', '1', 'N', PrintFunctions.EscapeText(line.TextToPrint));
 
                 if (rotation == LabelRotation.TopLeft_0 || rotation == LabelRotation.BottomRight_180)
                 {
